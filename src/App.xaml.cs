@@ -14,6 +14,9 @@ namespace WpfApp1
                 typeof(FrameworkElement),
                 new FrameworkPropertyMetadata(XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentCulture.IetfLanguageTag))
              );
+            var settings = new HiresifySettings();
+            settings.LoadSettings();
+            ResourcesService.Current.ChangeCulture(settings.Language);
 
             base.OnStartup(e);
         }

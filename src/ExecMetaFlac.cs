@@ -75,7 +75,7 @@ namespace WpfApp1
             return tmpfile;
         }
 
-        private static string QuoteArgument(string value)
+        internal static string QuoteArgument(string value)
         {
             var sb = new StringBuilder("\"");
             int backslashes = 0;

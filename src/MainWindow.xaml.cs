@@ -244,12 +244,12 @@ public partial class MainWindow : Window {
             processing_item = item;
             if (item.Status == "wait" || item.Status == "suspended") {
                 var progress = new Progress<int> (ShowProgress);
-                item.Icon = "➡";
-                item.Status = "processing";
-                UpdateStatusText ("Start:" + item.Path);
                 if (item.Status == "wait") {
                     Config.Position = -1;
                 }
+                item.Icon = "➡";
+                item.Status = "processing";
+                UpdateStatusText ("Start:" + item.Path);
                 try {
                     process = new HiresifyProcess (item.Path, outdir, item.Id, item.Mode, progress, Config);
 
