@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WpfApp1.Tests
 {
-    // One class: the tests share the program's data folder, so they run one after another.
+    // One class, so the tests run one after another: each sets the process-wide current directory.
     public class HiresifyTests
     {
         private static readonly byte[] Cover = Convert.FromBase64String(
