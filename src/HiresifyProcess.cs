@@ -117,7 +117,13 @@ namespace WpfApp1
                 process = Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = false, CreateNoWindow = true });
             }
             process.WaitForExit();
-            return process.ExitCode == 0;
+            lock (this)
+            {
+                bool ok = process.ExitCode == 0;
+                process.Dispose();
+                process = null;
+                return ok;
+            }
         }
 
         /// <summary>

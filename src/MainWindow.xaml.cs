@@ -80,7 +80,7 @@ public partial class MainWindow : Window {
     private void inputListView_Drop (object sender, DragEventArgs e) {
         var fileNames = (string[]) e.Data.GetData (DataFormats.FileDrop, false);
         foreach (var fileName in fileNames) {
-            if (System.Text.RegularExpressions.Regex.IsMatch (System.IO.Path.GetExtension (fileName), @"\.flac")) {
+            if (System.Text.RegularExpressions.Regex.IsMatch (System.IO.Path.GetExtension (fileName), @"\.flac", RegexOptions.IgnoreCase)) {
                 AddFileToInputList (fileName);
             } else {
                 MessageBox.Show (WpfApp1.Properties.Resources.OnlyFlacFileMessage);
@@ -92,7 +92,7 @@ public partial class MainWindow : Window {
         string artist = mt.Start (path, "ARTIST");
         string title = mt.Start (path, "TITLE");
         string album = mt.Start (path, "ALBUM");
-        int tracknumber = int.Parse (mt.Start (path, "TRACKNUMBER"));
+        int.TryParse (mt.Start (path, "TRACKNUMBER").Split ('/')[0], out int tracknumber);
         var list = new InputListItem (_id, path, title, artist, album, tracknumber);
         return (list);
     }
@@ -221,7 +221,7 @@ public partial class MainWindow : Window {
             UpdateStatusText ("End:" + processing_item.Path);
             long count_file =inputlist.Count;
             foreach(var item in inputlist) {
-                if (item.Status == "finish") {
+                if (item.Status == "finish" || item.Status == "Error") {
                     count_file -= 1;
                 }
             }
@@ -259,6 +259,7 @@ public partial class MainWindow : Window {
                         item.Icon = "";
                         UpdateStatusText ("Error: " + item.Path);
                         BtnHiresifyStart.IsEnabled = true;
+                        cancel_flag = 1;
                         break;
                     }
                     this.WriteConfig ();
@@ -324,12 +325,12 @@ public partial class MainWindow : Window {
             // Downloadのリンクは外部プロセスで開く
             if (Regex.IsMatch (e.Uri.ToString (), @"download.php")) {
                 OpenInBrowser (e.Uri);
-                e.Cancel = false;
+                e.Cancel = true;
             }
         } else {
             // それ以外は外部プロセスで開く
             OpenInBrowser (e.Uri);
-            e.Cancel = false;
+            e.Cancel = true;
         }
     }
 
