@@ -58,9 +58,7 @@ public partial class MainWindow : Window {
         }
     }
     private void AddFileToInputList (string infile) {
-        InputListItem x;
-        x = GetFlacTagData (infile, Config.InputlistNumber);
-        inputlist.Add (x);
+        inputlist.Add (GetFlacTagData (infile, Config.InputlistNumber));
         Config.InputlistNumber++;
     }
     private void btnInputSelect_Click (object sender, RoutedEventArgs e) // インプットのファイルを指定
@@ -93,8 +91,7 @@ public partial class MainWindow : Window {
         string title = mt.Start (path, "TITLE");
         string album = mt.Start (path, "ALBUM");
         int.TryParse (mt.Start (path, "TRACKNUMBER").Split ('/')[0], out int tracknumber);
-        var list = new InputListItem (_id, path, title, artist, album, tracknumber);
-        return (list);
+        return new InputListItem (_id, path, title, artist, album, tracknumber);
     }
     private void Window_Loaded (object sender, RoutedEventArgs e) {
         inputListView.ItemsSource = inputlist;
@@ -102,8 +99,7 @@ public partial class MainWindow : Window {
         Config.LoadSettings ();
         outputPath.Text = Config.Outputdir;
         foreach (InputListItemForSetting jfile in Config.InputList) {
-            var list = jfile.GetInputListItem ();
-            inputlist.Add (list);
+            inputlist.Add (jfile.GetInputListItem ());
         }
     }
     public void SortListView (ListView listView, string tag, bool IsMultiSort) {
@@ -134,7 +130,6 @@ public partial class MainWindow : Window {
     private void inputListView_SelectionChanged (object sender, SelectionChangedEventArgs e) {
 
         if (inputListView.SelectedItem is null) { return; }
-        _ = (InputListItem) inputListView.SelectedItem;
     }
 
     private void MenuItem_Click (object sender, RoutedEventArgs e) {
@@ -203,16 +198,14 @@ public partial class MainWindow : Window {
     }
 
     private void ShowProgress (int pos) {
-        int quantization = 0;
-        int progressbar = 0;
-        quantization = pos * 3;
+        int quantization = pos * 3;
         if (pos > 5) {
             quantization-=2;
         }
         if (pos > 8) {
             quantization += 7;
         }
-        progressbar = (int)(quantization * 100.00 / 32.00);
+        int progressbar = (int)(quantization * 100.00 / 32.00);
         StatusProgress.Value = progressbar;
         Config.Position = pos;
         if (progressbar >= 100) {
@@ -343,7 +336,7 @@ public partial class MainWindow : Window {
 
     private void MyWebView_NewWindowRequested (object sender, WebViewControlNewWindowRequestedEventArgs e) {
         OpenInBrowser (e.Uri);
-        // 新しいウィンドウでternetExplorerは表示しない。
+        // 新しいウィンドウでInternetExplorerは表示しない。
         e.Handled = true;
     }
 
