@@ -101,10 +101,7 @@ namespace WpfApp1
         /// <returns></returns>
         private double CalcMemorySize(int _blocksize, int fs)
         {
-            double ret;
-
-            ret = 0.032666015625 * (double)_blocksize * (double)(fs / 512);
-            return ret;
+            return 0.032666015625 * _blocksize * (fs / 512);
         }
 
         private int GetBlockIndex(int blocksize, System.Collections.Generic.Dictionary<string, int> list)
