@@ -1,7 +1,5 @@
-using Microsoft.Win32;
 using System;
 using System.Windows.Controls;
-using System.Runtime.Serialization.Json;
 using System.Windows;
 
 namespace WpfApp1
