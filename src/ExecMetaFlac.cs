@@ -31,9 +31,9 @@ namespace WpfApp1
         }
 
 
-        public string Start(string path, string mode)
+        public string Start(string path, string tag)
         {
-            process.StartInfo.Arguments = $@"{QuoteArgument(path)} --show-tag={QuoteArgument(mode)}";
+            process.StartInfo.Arguments = $@"{QuoteArgument(path)} --show-tag={QuoteArgument(tag)}";
             process.Start();
             string ret = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
