@@ -128,8 +128,6 @@ public partial class MainWindow : Window {
     }
 
     private void inputListView_SelectionChanged (object sender, SelectionChangedEventArgs e) {
-
-        if (inputListView.SelectedItem is null) { return; }
     }
 
     private void MenuItem_Click (object sender, RoutedEventArgs e) {
